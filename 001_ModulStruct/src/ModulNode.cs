@@ -21,12 +21,12 @@ namespace ModulStruct
         }
         /// <summary>
         /// XmlSerializer needs this; attributes missing from the XML keep these defaults: empty
-        /// type, serial mode, address 1.
+        /// type, mode I2C1b, address 1.
         /// </summary>
         public ModulNode() //конструктор без пар-в для сериализации
         {
             Type = "";
-            ModeConnection = ModeMC01.serial;
+            ModeConnection = ModeMC01.I2C1b;
             Adress = 1;
         }
         #endregion

@@ -40,7 +40,7 @@ namespace ModulStruct
             :base()
         {
             // This parameterless constructor is used by XML deserialization. CommandValue is
-            // filled from the element text afterwards.
+            // filled from the value attribute afterwards.
             commandValue = 0;
         }
 
@@ -60,7 +60,7 @@ namespace ModulStruct
         /// <summary>
         /// Значение параметра
         /// </summary>
-        [XmlText(typeof(byte))]
+        [XmlAttribute("value")]
         public byte CommandValue
         {
             set 

@@ -106,7 +106,7 @@ namespace ModulStruct
         /// <summary>
         /// Индекс выбранного значения
         /// </summary>
-        [XmlAttribute("selectedEnumIndex", typeof(byte))]
+        [XmlAttribute("selectedEnumIndex")]
         public int SelectedEnumIndex
         {
             get
@@ -127,7 +127,7 @@ namespace ModulStruct
         /// <summary>
         /// Смещение до битов параметра
         /// </summary>
-        [XmlAttribute("bitShift", typeof(byte))]
+        [XmlAttribute("bitShift")]
         public byte BitShift
         {
             get
@@ -143,7 +143,7 @@ namespace ModulStruct
         /// <summary>
         /// Длина параметра в битах
         /// </summary>
-        [XmlAttribute("length", typeof(byte))]
+        [XmlAttribute("length")]
         public byte Length
         {
             get
@@ -206,6 +206,15 @@ namespace ModulStruct
         /// Значение
         /// </summary>
         private byte enumValue;
+
+        /// <summary>
+        /// Конструктор
+        /// </summary>
+        public ParamEnumType()
+        {
+            this.enumName = "";
+            this.enumValue = 0;
+        }
 
         /// <summary>
         /// Конструктор с параметрами

@@ -103,7 +103,7 @@ namespace ModulStruct
         /// <summary>
         /// Адрес параметра
         /// </summary>
-        [XmlAttribute("adress", typeof(ushort))]
+        [XmlAttribute("adress")]
         public ushort Adress
         {
             set
@@ -121,7 +121,7 @@ namespace ModulStruct
         /// true - только для чтения, 
         /// false - можно записывать значения
         /// </summary>
-        [XmlAttribute("readonly", typeof(bool))]
+        [XmlAttribute("readonly")]
         public bool ReadOnly
         {
             set

@@ -101,7 +101,7 @@ namespace ModulStruct
         /// <summary>
         /// Размер поля данных для параметра в байтах
         /// </summary>
-        [XmlAttribute("length", typeof(byte))]
+        [XmlAttribute("length")]
         public override byte Size
         {
             set

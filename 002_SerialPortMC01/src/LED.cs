@@ -10,6 +10,18 @@ internal struct NLED_COUNT_INFO
     public UInt32 cLeds;
 }
 
+[StructLayout(LayoutKind.Sequential)]
+internal struct NLED_SETTINGS_INFO
+{
+    public UInt32 LedNum;
+    public Int32 OffOnBlink;
+    public Int32 TotalCycleTime;
+    public Int32 OnTime;
+    public Int32 OffTime;
+    public Int32 MetaCycleOn;
+    public Int32 MetaCycleOff;
+}
+
 public class LED
 {
     private const short NLED_COUNT = 0;

@@ -33,7 +33,7 @@ namespace TunningModul
 			this.LoadKeyFile();
 			try
 			{
-				DirectoryInfo dir = new DirectoryInfo(Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase) + "\\modul");
+				DirectoryInfo dir = new DirectoryInfo(Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetModules()[0].FullyQualifiedName) + "\\modul");
 				FileInfo[] list = dir.GetFiles("*.xml");
 				modulListView.BeginUpdate();
 				modulListView.Items.Clear();
@@ -69,7 +69,7 @@ namespace TunningModul
 
 		private void LoadKeyFile()
 		{
-			string keyFile = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase) + "\\reg.key";
+			string keyFile = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetModules()[0].FullyQualifiedName) + "\\reg.key";
 			this.UUID = DeviceID.GetDeviceID();
 			if (File.Exists(keyFile))
 			{
