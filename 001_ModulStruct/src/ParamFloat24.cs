@@ -74,14 +74,15 @@ namespace ModulStruct
         {
             set
             {
-                    // ToSingle needs 4 bytes, so a 3-byte reply makes it throw. The 3-byte Size
-                    // holds only part of a float.
-                    paramValue = BitConverter.ToSingle(value, 0);
+                    // The 3 bytes are the float's upper three; its lowest mantissa byte is zero.
+                    paramValue = BitConverter.ToSingle(new byte[] { 0, value[0], value[1], value[2] }, 0);
             }
             get
             {
-                // Returns 4 bytes, of which only Size (3) are meant for the packet.
-                return BitConverter.GetBytes(paramValue);
+                // The float's upper three bytes, without its lowest mantissa byte.
+                byte[] ret = new byte[3];
+                Array.Copy(BitConverter.GetBytes(paramValue), 1, ret, 0, 3);
+                return ret;
             }
         }
 

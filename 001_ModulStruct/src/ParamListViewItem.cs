@@ -175,8 +175,7 @@ namespace ModulStruct
             if ((OneWrite) && (OneWriteCommand != null))
                 OneWriteCommand.Write();
             byte[] valuearray = ParamValueArray; 
-            // The payload comes from the subclass's byte form and its Size. A payload array longer
-            // than Size, as with float24, is passed unchanged.
+            // The payload comes from the subclass's byte form and its Size.
             PacketMC01 packet = new PacketMC01(valuearray, Size, Adress);
             if (doComplite != null)
                 packet.Complite += doComplite;

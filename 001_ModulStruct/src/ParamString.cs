@@ -82,7 +82,8 @@ namespace ModulStruct
                     int charCount = unicodeDecoder.GetCharCount(byteArray, 0, byteArray.Length);
                     Char[] temp = new Char[charCount];
                     unicodeDecoder.GetChars(byteArray, 0, byteArray.Length, temp, 0);
-                    paramValue = new string(temp);
+                    // The zeros that pad the field are not part of the text.
+                    paramValue = new string(temp).TrimEnd('\0');
                 }
                 catch (Exception)
                 {
@@ -92,9 +93,10 @@ namespace ModulStruct
             get
             {
                 Byte[] unicodeArray = Encoding.Unicode.GetBytes(paramValue);
-                // Text is encoded to code page 1251 bytes for sending. Its length is not trimmed
-                // or padded to Size here.
+                // Text is encoded to code page 1251 bytes for sending, padded with zeros or cut to
+                // Size, the length the packet copies.
                 Byte[] byteArray = Encoding.Convert(Encoding.Unicode, Encoding.GetEncoding(1251), unicodeArray);
+                Array.Resize(ref byteArray, Size);
                 return byteArray;
             }
         }

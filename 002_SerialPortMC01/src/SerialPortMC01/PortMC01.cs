@@ -56,9 +56,8 @@ namespace SerialPortMC01
             RxTimer.Tick +=  new EventHandler(RxTimer_Tick);
 
             receivePoint = 0;
-            // 64 bytes. A read reply of 5 + flag + count can exceed this when count is close to
-            // 64, and then Read throws and the port disconnects.
-            receiveBuff = new byte[64];
+            // Room for the largest reply: a read of 64 bytes with a two-byte address, 5 + 1 + 64.
+            receiveBuff = new byte[5 + 1 + 64];
             errorCount = 0;
             repeatCount = 0;
             fReceiveWait = false;
