@@ -48,6 +48,7 @@ namespace TunningModul.Tests
                 Written(edit);
                 Assert.Equal(bytes, UI.ReadModule(port, Adress, (byte)bytes.Length));
                 param.ParamValueStr = "0";
+                box.Text = "";
                 UI.Raise(edit, "miRead_Click");
                 Assert.True(UI.PumpUntil(() => box.Text == text));
             }
@@ -113,6 +114,7 @@ namespace TunningModul.Tests
                 Written(edit);
                 Assert.Equal(new byte[] { 0xD2, 0xE5, 0xF1, 0xF2, 0, 0, 0, 0 }, UI.ReadModule(port, Adress, 8));
                 param.ParamValueStr = "";
+                box.Text = "";
                 UI.Raise(edit, "miRead_Click");
                 Assert.True(UI.PumpUntil(() => box.Text == "Тест"));
                 Assert.Equal("Тест", param.ParamValueStr);
