@@ -16,7 +16,7 @@ namespace TunningModul.Tests
             port.OnOpen += delegate { events.Add("open"); };
             port.OnClose += delegate { events.Add("close"); };
             port.OnDisconnect += delegate { events.Add("disconnect"); };
-            port.Connect(StandIn.PortName, mode, adress);
+            UI.Answering(() => port.Connect(StandIn.PortName, mode, adress));
             return port;
         }
 

@@ -52,7 +52,7 @@ namespace TunningModul.Tests
             port.OnOpen += delegate { };
             port.OnClose += delegate { };
             port.OnDisconnect += delegate { };
-            port.Connect(StandIn.PortName, ModeMC01.I2C1b, 1);
+            UI.Answering(() => port.Connect(StandIn.PortName, ModeMC01.I2C1b, 1));
             ModulStruct.ParamListViewItem.Port = port;
         }
 

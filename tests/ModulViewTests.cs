@@ -49,7 +49,7 @@ namespace TunningModul.Tests
         public void ModulView_ReadsGroup_SendsCommand_RereadsReadOnly_DisconnectsOnClose()
         {
             ModulView view = new ModulView(ModulFile, StandIn.PortName);
-            view.Show();
+            UI.Answering(view.Show);
             Assert.True(UI.PumpUntil(() => ParamListViewItem.Port != null && ParamListViewItem.Port.IsOpen));
             PortMC01 port = ParamListViewItem.Port;
             UI.WriteModule(port, 0, 7);

@@ -16,7 +16,7 @@ namespace TunningModul.Tests
         static ModulSelect Start()
         {
             ModulSelect form = new ModulSelect();
-            form.Show();
+            UI.Answering(form.Show);
             UI.PumpUntil(() => form.Visible);
             return form;
         }
