@@ -136,9 +136,7 @@ namespace TunningModul.Tests
         /// </summary>
         public static List<string> Answering(Action action, Action<Form> inspect = null)
         {
-            List<Form> before = new List<Form>();
-            foreach (Form form in Application.OpenForms)
-                before.Add(form);
+            List<Form> before = new List<Form>(OpenForms());
             int start = messages.Count;
             System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer();
             timer.Interval = 200;
