@@ -1,5 +1,6 @@
 using System;
 using System.Globalization;
+using System.Reflection;
 using System.Text;
 using System.Windows.Forms;
 using ModulStruct;
@@ -76,6 +77,19 @@ namespace TunningModul.Tests
                     Assert.Equal(new byte[] { 0xA4, 0x01 }, UI.ReadModule(port, Adress, 2));
                     Assert.Single(sent.Lines);
                 }
+            }
+        }
+
+        [Fact]
+        public void NumericTextBox_TakesNegativeFraction_RefusesSecondSignOrSeparator()
+        {
+            string separator = CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator;
+            using (NumericTextBox box = new NumericTextBox())
+            {
+                MethodInfo wndProc = typeof(TextBox).GetMethod("WndProc", BindingFlags.NonPublic | BindingFlags.Instance);
+                foreach (char key in "-2" + separator + "25-" + separator + "x")
+                    wndProc.Invoke(box, new object[] { Message.Create(box.Handle, 0x0102, (IntPtr)key, IntPtr.Zero) });
+                Assert.Equal("-2" + separator + "25", box.Text);
             }
         }
 

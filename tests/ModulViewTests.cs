@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -75,6 +76,38 @@ namespace TunningModul.Tests
             view.Close();
             Assert.False(port.IsOpen);
             Assert.Equal("", version.SubItems[1].Text);
+        }
+
+        [Fact]
+        public void EditParamDigit_TextTheParamCannotTake_ShowsItsMessage_SendsNothing_StaysOpen()
+        {
+            ModulView view = new ModulView(ModulFile, StandIn.PortName);
+            UI.Answering(view.Show);
+            Assert.True(UI.PumpUntil(() => ParamListViewItem.Port != null && ParamListViewItem.Port.IsOpen));
+            ModulTreeView tree = UI.Field<ModulTreeView>(view, "modulTreeView");
+            ParamListView list = UI.Field<ParamListView>(view, "paramListView");
+            tree.SelectedNode = tree.Nodes[0].Nodes[0];
+            Assert.True(UI.PumpUntil(() => list.Items[4].SubItems.Count > 1));
+            list.Items[0].Selected = true;
+            List<string> messages = null;
+            bool open = false;
+            using (SentPackets sent = new SentPackets())
+            {
+                UI.Answering(() => UI.Raise(view, "paramListView_ItemActivate"), edit =>
+                {
+                    TextBox box = UI.Field<TextBox>(edit, "txtEdit");
+                    box.Text = "";
+                    messages = UI.Answering(() => UI.Raise(edit, "miWrite_Click"));
+                    box.Text = "7000";
+                    messages.AddRange(UI.Answering(() => UI.Raise(edit, "miWrite_Click")));
+                    UI.PumpUntil(() => sent.Lines.Count > 0);
+                    open = edit.Visible;
+                });
+                Assert.Empty(sent.Lines);
+            }
+            Assert.Equal(new[] { "Неверный формат числа", "Число вышло за пределы диапазона" }, messages);
+            Assert.True(open);
+            view.Close();
         }
     }
 }

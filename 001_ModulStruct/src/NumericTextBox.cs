@@ -30,14 +30,10 @@ namespace ModulStruct
                 || keyInput.Equals(negativeSign))
             {
                 // Разрешить ввод  десятичного разделителя
-                if (Text.IndexOf(decimalSeparator) != -1)
-                    e.Handled = true;
-                // Each separator and the sign is blocked once any one of them is in the text. For
-                // example, after "-" a decimal separator is refused too. The check looks at the
-                // whole text, not the caret position.
-                if (Text.IndexOf(groupSeparator) != -1)
-                    e.Handled = true;
-                if (Text.IndexOf(negativeSign) != -1)
+                // Each separator and the sign is blocked once its own character is in the text, so
+                // "-2.25" can be typed but not a second "-" or ".". The check looks at the whole
+                // text, not the caret position.
+                if (Text.IndexOf(keyInput) != -1)
                     e.Handled = true;
             }
             else if (e.KeyChar == '\b')

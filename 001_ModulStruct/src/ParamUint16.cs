@@ -51,9 +51,9 @@ namespace ModulStruct
                 try
                 {
                     // Convert.ToSingle returns 0 for null instead of throwing, so null input
-                    // writes the scaled zero. The explicit cast to UInt16 is unchecked by default,
-                    // so out-of-range values wrap rather than raise OverflowException.
-                    paramValue = (UInt16)(CoefA * Convert.ToSingle(value) - CoefB);
+                    // writes the scaled zero. The cast is checked, so an out-of-range value raises
+                    // OverflowException rather than wrapping.
+                    paramValue = checked((UInt16)(CoefA * Convert.ToSingle(value) - CoefB));
                 }
                 catch (OverflowException exc)
                 {

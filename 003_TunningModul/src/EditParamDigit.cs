@@ -152,8 +152,17 @@ namespace TunningModul
         private void miWrite_Click(object sender, System.EventArgs e)
         {
             // The typed text is stored first because Validate checks the parameter's value, not
-            // the box.
-            param.ParamValueStr = txtEdit.Text;
+            // the box. Text the setter cannot take is reported by its message and nothing is sent.
+            try
+            {
+                param.ParamValueStr = txtEdit.Text;
+            }
+            catch (Exception exc)
+            {
+                MessageBox.Show(exc.Message);
+                txtEdit.Focus();
+                return;
+            }
             if (((ParamDigit)param).Validate())
             {
                 param.Write(new DoComplite(TransmitOK));
