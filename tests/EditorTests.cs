@@ -80,6 +80,55 @@ namespace TunningModul.Tests
             }
         }
 
+        [Theory]
+        [InlineData(typeof(ParamUint8), "26")]
+        [InlineData(typeof(ParamInt8), "13")]
+        [InlineData(typeof(ParamInt16), "3300")]
+        [InlineData(typeof(ParamUint32), "-1")]
+        [InlineData(typeof(ParamInt32), "300000000")]
+        public void EditParamDigit_ScaledIntegerKeepsItsFraction_ValueOutsideTheTypeIsRefused(Type type, string outside)
+        {
+            string text = "1" + CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator + "5";
+            ParamDigit param = (ParamDigit)Activator.CreateInstance(type, "Параметр", Adress);
+            param.CoefA = 10;
+            using (EditParamDigit edit = Open<EditParamDigit>(param))
+            {
+                TextBox box = UI.Field<TextBox>(edit, "txtEdit");
+                box.Text = text;
+                UI.Raise(edit, "miWrite_Click");
+                Written(edit);
+                Assert.Equal(15, UI.ReadModule(port, Adress, 1)[0]);
+                Assert.Equal(text, box.Text);
+                box.Text = outside;
+                using (SentPackets sent = new SentPackets())
+                {
+                    Assert.Equal(new[] { "Число вышло за пределы диапазона" },
+                        UI.Answering(() => UI.Raise(edit, "miWrite_Click")));
+                    Assert.Equal(15, UI.ReadModule(port, Adress, 1)[0]);
+                    Assert.Single(sent.Lines);
+                }
+            }
+        }
+
+        [Fact]
+        public void GroupReadAll_EndingInCommand_CallsBackAfterTheLastRead()
+        {
+            UI.WriteModule(port, Adress, 42);
+            ParamUint8 value = new ParamUint8("Байт", Adress);
+            GroupNode group = new GroupNode("Группа");
+            group.AddParam(value);
+            group.AddParam(new ParamCommand("Сохранить", 1, 255));
+            string shown = null;
+            group.ReadAll(() => shown = value.ParamValueStr);
+            Assert.True(UI.PumpUntil(() => shown != null));
+            Assert.Equal("42", shown);
+            GroupNode commands = new GroupNode("Команды");
+            commands.AddParam(new ParamCommand("Сохранить", 1, 255));
+            bool called = false;
+            commands.ReadAll(() => called = true);
+            Assert.True(called);
+        }
+
         [Fact]
         public void NumericTextBox_TakesNegativeFraction_RefusesSecondSignOrSeparator()
         {
@@ -94,7 +143,7 @@ namespace TunningModul.Tests
         }
 
         [Fact]
-        public void EditParamEnum_WritesEntryIntoItsBits_KeepingTheOthers()
+        public void EditParamEnum_WritesEntryIntoItsBits_KeepingTheOthers_ShowsUnlistedBitsAsNumber()
         {
             ParamEnum param = new ParamEnum("Режим", Adress);
             param.BitShift = 2;
@@ -112,6 +161,9 @@ namespace TunningModul.Tests
                 UI.Raise(edit, "miWrite_Click");
                 Written(edit);
                 Assert.Equal(new byte[] { 0xFB }, UI.ReadModule(port, Adress, 1));
+                UI.WriteModule(port, Adress, 0x0C);
+                UI.Raise(edit, "miRead_Click");
+                Assert.True(UI.PumpUntil(() => box.Text == "3"));
             }
         }
 

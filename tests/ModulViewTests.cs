@@ -47,6 +47,18 @@ namespace TunningModul.Tests
         }
 
         [Fact]
+        public void ModulFile_WithSelectedEnumIndex_Loads()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "5400.xml");
+            File.WriteAllText(file, File.ReadAllText(ModulFile).Replace("<paramEnum ", "<paramEnum selectedEnumIndex=\"1\" "));
+            using (ModulView view = new ModulView(file, "COM0"))
+            {
+                ModulTreeView tree = UI.Field<ModulTreeView>(view, "modulTreeView");
+                Assert.Equal(3, ((ParamEnum)((GroupNode)tree.Nodes[0].Nodes[0]).ParamList[1]).ParamEnumList.Count);
+            }
+        }
+
+        [Fact]
         public void ModulView_ReadsGroup_SendsCommand_RereadsReadOnly_DisconnectsOnClose()
         {
             ModulView view = new ModulView(ModulFile, StandIn.PortName);

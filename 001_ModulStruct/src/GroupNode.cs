@@ -99,16 +99,21 @@ namespace ModulStruct
         /// <param name="RecieveEnd">Функция обратного вызова при окончании обработки пакета</param>
         public void ReadAll(DoComplite RecieveEnd)
         {
+            // A command sends nothing on Read, so the callback goes to the last other parameter.
+            int last = ParamList.FindLastIndex(delegate(ParamListViewItem param) { return !(param is ParamCommand); });
             for (int i = 0; i < ParamList.Count; i++)
             {
-                // Only the last parameter's packet gets the callback. The callback therefore marks
+                // Only that parameter's packet gets the callback. The callback therefore marks
                 // the end of the group only if the port processes packets in the order they were
-                // added. With an empty list, the callback is never called.
-                if (i != ParamList.Count-1)
+                // added.
+                if (i != last)
                     ParamList[i].Read();
                 else
                     ParamList[i].Read(RecieveEnd);
             }
+            // With no such parameter there is nothing to wait for.
+            if ((last == -1) && (RecieveEnd != null))
+                RecieveEnd();
         }
     }
 }

@@ -60,9 +60,9 @@ namespace ModulStruct
         {
             get
             {
-                // Find returns null when no list entry matches the current bits, and reading
-                // EnumName then throws.
-                return paramEnumList.Find((new FindEnumName(paramValueC)).FindPredicate).EnumName;
+                // When no list entry matches the current bits, their value is shown as a number.
+                ParamEnumType paramEnumType = paramEnumList.Find((new FindEnumName(paramValueC)).FindPredicate);
+                return (paramEnumType != null) ? paramEnumType.EnumName : paramValueC.ToString();
             }
         }
 
@@ -116,9 +116,10 @@ namespace ModulStruct
             }
             set
             {
-                // The value must be a valid list index, or the list throws. On deserialization the
-                // enum list must be filled before this attribute is applied for the index to
-                // resolve.
+                // An index outside the list is ignored: on deserialization this attribute is
+                // applied before the enum list is filled, and an editor may have no entry chosen.
+                if ((value < 0) || (value >= paramEnumList.Count))
+                    return;
                 paramValueC = paramEnumList[value].EnumValue;
                 this.Refresh(paramEnumList[value].EnumName);
             }

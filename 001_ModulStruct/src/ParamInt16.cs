@@ -42,20 +42,24 @@ namespace ModulStruct
         {
             get
             {
-                // The cast to short drops fractions from the scaled value.
-                return ((short)((paramValue + CoefB) / CoefA)).ToString(Format);
+                // The result is shown as a float, so fractions stay.
+                return ((paramValue + CoefB) / CoefA).ToString(Format);
             }
             set
             {
                 try
                 {
-                    // The cast to short wraps values outside -32768..32767.
-                    paramValue = (short)(CoefA * Single.Parse(value) - CoefB);
+                    // The cast is checked, so values outside -32768..32767 raise OverflowException.
+                    paramValue = checked((short)(CoefA * Single.Parse(value) - CoefB));
                     Refresh(value); 
                 }
                 catch (System.ArgumentNullException exc)
                 {
                     throw (new Exception("Пустая строка"));
+                }
+                catch (System.OverflowException exc)
+                {
+                    throw (new Exception("Число вышло за пределы диапазона"));
                 }
                 catch (System.FormatException exc)
                 {

@@ -43,21 +43,26 @@ namespace ModulStruct
         {
             get
             {
-                // The cast to int truncates the scaled value.
-                return ((int)((paramValue + CoefB) / CoefA)).ToString(Format);
+                // Decimal keeps every digit of a 32-bit value and the fraction of the scaled one.
+                return ((paramValue + (decimal)CoefB) / (decimal)CoefA).ToString(Format);
             }
             set
             {
                 try
                 {
                     // Conversion goes through float, so inputs above 2^24 lose precision before
-                    // the cast to int.
-                    paramValue = (int)(CoefA * Single.Parse(value) - CoefB);
+                    // the cast to int. The cast is checked, so an out-of-range value raises
+                    // OverflowException rather than wrapping.
+                    paramValue = checked((int)(CoefA * Single.Parse(value) - CoefB));
                     Refresh(value); 
                 }
                 catch (System.ArgumentNullException exc)
                 {
                     throw (new Exception("Пустая строка"));
+                }
+                catch (System.OverflowException exc)
+                {
+                    throw (new Exception("Число вышло за пределы диапазона"));
                 }
                 catch (System.FormatException exc)
                 {

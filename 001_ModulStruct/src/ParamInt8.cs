@@ -41,21 +41,25 @@ namespace ModulStruct
         {
             get
             {
-                // The scaled result is cast back to sbyte, so fractions are dropped. For example,
-                // raw 7 with A=2 gives 3.5, which shows as 3.
-                return ((sbyte)((paramValue + CoefB) / CoefA)).ToString(Format);
+                // The result is shown as a float, so fractions stay. For example, raw 7 with A=2
+                // shows 3.5.
+                return ((paramValue + CoefB) / CoefA).ToString(Format);
             }
             set
             {
                 try
                 {
-                    // The cast to sbyte wraps values outside -128..127.
-                    paramValue = (sbyte)(CoefA * Single.Parse(value) - CoefB);
+                    // The cast is checked, so values outside -128..127 raise OverflowException.
+                    paramValue = checked((sbyte)(CoefA * Single.Parse(value) - CoefB));
                     Refresh(value);
                 }
                 catch (System.ArgumentNullException exc)
                 {
                     throw (new Exception("Пустая строка"));
+                }
+                catch (System.OverflowException exc)
+                {
+                    throw (new Exception("Число вышло за пределы диапазона"));
                 }
                 catch (System.FormatException exc)
                 {

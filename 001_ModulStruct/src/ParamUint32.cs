@@ -38,22 +38,27 @@ namespace ModulStruct
         {
             get
             {
-                // The cast to uint truncates the scaled value. A negative intermediate value,
-                // which occurs when B is negative, does not give a meaningful result.
-                return ((uint)((paramValue + CoefB) / CoefA)).ToString(Format);
+                // Decimal keeps every digit of a 32-bit value and the fraction of the scaled one:
+                // raw 15 with A=10 shows 1.5.
+                return ((paramValue + (decimal)CoefB) / (decimal)CoefA).ToString(Format);
             }
             set
             {
                 try
                 {
                     // The raw value is A * text - B, truncated. With A=10, B=0 and text "1.5", raw
-                    // becomes 15.
-                    paramValue = (uint)(CoefA * Single.Parse(value) - CoefB);
+                    // becomes 15. The cast is checked, so an out-of-range value raises
+                    // OverflowException rather than wrapping.
+                    paramValue = checked((uint)(CoefA * Single.Parse(value) - CoefB));
                     Refresh(value); 
                 }
                 catch (System.ArgumentNullException exc)
                 {
                     throw (new Exception("Пустая строка"));
+                }
+                catch (System.OverflowException exc)
+                {
+                    throw (new Exception("Число вышло за пределы диапазона"));
                 }
                 catch (System.FormatException exc)
                 {

@@ -47,14 +47,18 @@ namespace ModulStruct
                 try
                 {
                     // This is the inverse of the getter: raw = A * text - B. A text of 100 with
-                    // A=2 gives 200. The cast to byte keeps only the low 8 bits when the result is
-                    // out of range.
-                    paramValue = (byte)(CoefA * Single.Parse(value) - CoefB);
+                    // A=2 gives 200. The cast is checked, so a result out of range raises
+                    // OverflowException.
+                    paramValue = checked((byte)(CoefA * Single.Parse(value) - CoefB));
                     Refresh(value);
                 }
                 catch (System.ArgumentNullException exc)
                 {
                     throw (new Exception("Пустая строка"));
+                }
+                catch (System.OverflowException exc)
+                {
+                    throw (new Exception("Число вышло за пределы диапазона"));
                 }
                 catch (System.FormatException exc)
                 {
