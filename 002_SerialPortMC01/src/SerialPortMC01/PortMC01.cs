@@ -155,8 +155,10 @@ namespace SerialPortMC01
                 string str = @"> " + BitConverter.ToString(packetCurrent.TransBuff) +
                     @" (" + packetCurrent.RequestSize + @")";
                 System.Diagnostics.Debug.WriteLine(str);
-                // Discards any partial reply left from an earlier attempt of the same packet.
+                // Discards any partial reply left from an earlier attempt of the same packet, and
+                // the ticks counted while waiting for it.
                 receivePoint = 0;
+                errorCount = 0;
             }
             catch (Exception err)
             {
@@ -164,9 +166,9 @@ namespace SerialPortMC01
                 Disconnect();
                 MessageBox.Show("Произошла ошибка записи данных. Соединение разорвано.");
                 OnDisconnect(this, new EventArgs());
+                return;
             }
-            // Runs after the catch as well, but Disconnect leaves the port closed, so the next
-            // receive tick throws and is caught.
+            // Only a packet that was written waits for its reply.
             RxTimer.Enabled = true;
         }
 
@@ -274,11 +276,11 @@ namespace SerialPortMC01
                     break;
             }
             // An error reply or a bad CRC resends the same packet, and the third failure
-            // disconnects. The shared errorCount can also hold ticks counted by the receive timer.
-            errorCount++;
-            if (errorCount < errorCountMax)
+            // disconnects. Resends after partial replies count towards the same limit.
+            repeatCount++;
+            if (repeatCount < repeatCountMax)
             {
-                System.Diagnostics.Debug.WriteLine("Ошибка в сообщении " + errorCount.ToString());
+                System.Diagnostics.Debug.WriteLine("Ошибка в сообщении " + repeatCount.ToString());
                 WriteToPort();
             }
             else
