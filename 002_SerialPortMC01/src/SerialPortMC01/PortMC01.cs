@@ -137,8 +137,8 @@ namespace SerialPortMC01
             if (OpenPort && !fReceiveWait && buffer.IsPacketAvailable)
             {
                 packetCurrent = buffer.GetPacket();
-                // Error and retry counts are per packet, so they reset when a new packet is taken.
-                errorCount = 0;
+                // The retry count is per packet, so it resets when a new packet is taken; WriteToPort
+                // resets the tick count on each send.
                 repeatCount = 0;
                 WriteToPort();
             }
@@ -199,7 +199,6 @@ namespace SerialPortMC01
                 }
                 else
                 {
-                    errorCount = 0;
                     repeatCount++;
                     if (repeatCount < repeatCountMax)
                     {
@@ -233,7 +232,6 @@ namespace SerialPortMC01
             // third byte.
             if ((receiveBuff[0] & 0x80) == 0 && crcOk)   //Если первый бит в ответе сброшен то все в норме
             {
-                errorCount = 0;
                 fReceiveWait = false;
                 // Read replies echo the read command; the data starts where the request's CRC sat,
                 // at byte 4 (or byte 5 in two-byte address mode).
